@@ -1,0 +1,8 @@
+/*
+ * Vertical alignment of a RichText block.
+ */
+public enum TextVAlignment {
+	Top,
+	Middle,
+	Bottom
+}
