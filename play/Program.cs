@@ -48,7 +48,8 @@ public static class Program
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return true;
-		float[] numbers = words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).Take(words[0] == "click" ? 0 : 3).ToArray();
+		bool numeric = words[0] != "click" && words[0] != "key";
+		float[] numbers = numeric ? words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray() : null;
 		switch (words[0]) {
 		case "wait":
 			Wait(numbers[0]);

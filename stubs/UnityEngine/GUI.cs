@@ -6,6 +6,7 @@
  * (rows and columns, fixed sizes, no flexible space).
  */
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -78,6 +79,7 @@ namespace UnityEngine
 		public string kind, text, image, style;
 		public Rect rect;
 		public bool clickable;
+		internal string key;
 
 		public bool Answers(string name)
 		{
@@ -100,17 +102,20 @@ namespace UnityEngine
 
 		public static List<GUIControl> controls = new List<GUIControl>();
 		public static List<GUIControl> lastControls = new List<GUIControl>();
-		static int clickIndex = -1;
+		static string clickKey;
+		static int clickOccurrence, occurrences;
 		static Stack<Vector2> offsets = new Stack<Vector2>();
 		internal static Vector2 offset = new Vector2();
 
-		/// <summary>The host's click: the N-th control (from 1) answering name in the last frame's GUI is clicked in the next.</summary>
+		/// <summary>The host's click: the N-th control (from 1) answering name in the last frame's GUI is
+		/// found again in the next frame, by what it was drawn with and how many like it came before.</summary>
 		public static bool Click(string name, int n)
 		{
 			int count = 0;
 			for (int i = 0; i < lastControls.Count; i++) {
 				if (lastControls[i].clickable && lastControls[i].Answers(name) && ++count == n) {
-					clickIndex = i;
+					clickKey = lastControls[i].key;
+					clickOccurrence = lastControls.Take(i).Count(c => c.key == clickKey);
 					return true;
 				}
 			}
@@ -123,20 +128,21 @@ namespace UnityEngine
 			offsets.Clear();
 			offset = new Vector2();
 			current = null;
+			occurrences = 0;
 			GUILayout.Reset();
 		}
 
 		internal static void EndFrame()
 		{
 			lastControls = controls;
-			clickIndex = -1;
+			clickKey = null;
 		}
 
 		internal static void Reset()
 		{
 			controls = new List<GUIControl>();
 			lastControls = controls;
-			clickIndex = -1;
+			clickKey = null;
 			color = Color.white;
 			contentColor = Color.white;
 		}
@@ -146,6 +152,7 @@ namespace UnityEngine
 			rect.x += offset.x;
 			rect.y += offset.y;
 			GUIControl c = new GUIControl { kind = kind, rect = rect, text = content.text, image = content.image != null ? content.image.name : null, style = style != null ? style.name : null, clickable = clickable };
+			c.key = kind + "|" + c.text + "|" + c.image + "|" + c.style;
 			if (kind == "image" && controls.Count > 0) {
 				// An image drawn over a button without text or image names that button.
 				GUIControl last = controls[controls.Count - 1];
@@ -153,7 +160,7 @@ namespace UnityEngine
 					last.image = c.image;
 			}
 			controls.Add(c);
-			return clickable && controls.Count - 1 == clickIndex;
+			return clickable && c.key == clickKey && occurrences++ == clickOccurrence;
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, new GUIContent(text), style, false); }
