@@ -59,7 +59,9 @@ public class TestGame : IDisposable
 
 	public T Field<T>(object target, string name)
 	{
-		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+		System.Type type = target.GetType();
+		while (type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public) == null) type = type.BaseType;
+		return (T)type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
 	}
 
 	public void Dispose()

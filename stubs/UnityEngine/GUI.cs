@@ -198,8 +198,9 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		// A flow cursor per open group: rows place rects side by side, columns one below another.
-		class Group { public Vector2 start, cursor; public bool horizontal; public float extent; }
+		class Group { public Vector2 start, cursor; public bool horizontal; public float extent, width, height; }
 		static Stack<Group> groups = new Stack<Group>();
+		static float scrollContent;
 
 		internal static void Reset() { groups.Clear(); }
 
@@ -226,15 +227,25 @@ namespace UnityEngine
 		static void Begin(bool horizontal, GUILayoutOption[] options)
 		{
 			Vector2 at = Top.cursor;
-			groups.Push(new Group { start = at, cursor = at, horizontal = horizontal });
+			Rect size = new Rect(0, 0, -1, -1);
+			foreach (GUILayoutOption o in options) {
+				if (o.kind == "width") size.width = o.value;
+				if (o.kind == "height") size.height = o.value;
+			}
+			groups.Push(new Group { start = at, cursor = at, horizontal = horizontal, width = size.width, height = size.height });
 		}
 
-		static void End()
+		// A group's size is its content's, or the size its options fix.
+		static Vector2 End()
 		{
-			if (groups.Count < 2) return;
+			if (groups.Count < 2) return new Vector2();
 			Group g = groups.Pop();
 			Vector2 size = g.horizontal ? new Vector2(g.cursor.x - g.start.x, g.extent) : new Vector2(g.extent, g.cursor.y - g.start.y);
+			Vector2 content = size;
+			if (g.width >= 0) size.x = g.width;
+			if (g.height >= 0) size.y = g.height;
 			Advance(size.x, size.y);
+			return content;
 		}
 
 		public static void BeginArea(Rect screenRect)
@@ -253,8 +264,15 @@ namespace UnityEngine
 		public static void EndVertical() { End(); }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { Begin(true, options); }
 		public static void EndHorizontal() { End(); }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { Begin(false, options); return scrollPosition; }
-		public static void EndScrollView() { End(); }
+		// As in Unity, the scroll position is kept within the content drawn in the last frame.
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options)
+		{
+			Begin(false, options);
+			scrollPosition.y = Mathf.Clamp(scrollPosition.y, 0, Mathf.Max(0, scrollContent - Mathf.Max(0, Top.height)));
+			return scrollPosition;
+		}
+
+		public static void EndScrollView() { scrollContent = End().y; }
 		public static void Space(float pixels) { Advance(pixels, pixels); }
 		public static void FlexibleSpace() { }
 
