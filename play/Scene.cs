@@ -29,8 +29,10 @@ public static class Scene
 
 	static GameObject Child(GameObject parent, GameObject child, Vector3 localPosition)
 	{
+		Vector3 localScale = child.transform.localScale;
 		child.transform.parent = parent.transform;
 		child.transform.localPosition = localPosition;
+		child.transform.localScale = localScale;
 		return child;
 	}
 
@@ -157,8 +159,8 @@ public static class Scene
 		GameObject go = Box("Jumper", "Player", new Vector3(0, 1.2f, 0), new Vector3(1.2f, 1.2f, 1.2f), Mat("little monster"), true);
 		Jumper jumper = go.AddComponent<Jumper>();
 		jumper.eyes = true;
-		jumper.leftEye = Child(go, Box("Left Eye", "Untagged", Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), Mat("eye"), false), new Vector3(-0.2f, 0.15f, -0.5f));
-		jumper.rightEye = Child(go, Box("Right Eye", "Untagged", Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), Mat("eye"), false), new Vector3(0.2f, 0.15f, -0.5f));
+		jumper.leftEye = Child(go, Box("Left Eye", "Untagged", Vector3.zero, Vector3.one, Mat("eye"), false), new Vector3(-0.2f, 0.15f, -0.5f));
+		jumper.rightEye = Child(go, Box("Right Eye", "Untagged", Vector3.zero, Vector3.one, Mat("eye"), false), new Vector3(0.2f, 0.15f, -0.5f));
 		foreach (string clip in new[] { "jumpSound", "thudSound", "pickCoinSound", "pickBoosterSound", "exilaratedSound", "fallingSound", "skillSound", "skillReadySound", "hitBatSound", "hitByBatSound", "killBatSound" })
 			typeof(Jumper).GetField(clip).SetValue(jumper, Clip(clip.Replace("Sound", string.Empty)));
 		jumper.rainbowBat = Prefab(Bat("Rainbow Bat", "RainbowBat", Mat("rainbow bat")).gameObject);
