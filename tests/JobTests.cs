@@ -20,6 +20,8 @@ public class JobTests
 			Assert.Contains("quality\t3", File.ReadAllText(g.prefs));
 			Assert.True(g.Shows("TAP TO PLAY"));
 			Assert.True(g.Said("analytics: Title"));
+			g.Do("click NOT NOW, THANKS", "click MORE GAMES");
+			Assert.True(g.Said("url: market://search?q=pub:Melnetor"));
 		}
 	}
 
@@ -257,6 +259,12 @@ public class JobTests
 
 			g.Do("tap");
 			Die(g);
+			g.Do("click promotion", "wait 0.1");
+			Assert.True(g.Said("url: market://details?id=com.example.anothergame"));
+			Assert.Equal(Master.GameState.Title, g.M.gameState);
+
+			g.Do("tap");
+			Die(g);
 			g.Do("click CONTINUE", "wait 0.1");
 			Assert.Equal(Master.GameState.Title, g.M.gameState);
 			Assert.Equal(1, g.M.gameNumber);
@@ -285,6 +293,7 @@ public class JobTests
 		using (TestGame g = new TestGame(TestGame.Returning + "coins\t600\n")) {
 			g.Do("wait 0.1", "click shop");
 			Assert.Equal(Master.GameState.Store, g.M.gameState);
+			Assert.True(g.Said("analytics: Shop"));
 			g.Do("wait 0.1");
 			Assert.True(g.Shows("Not enough gold."));
 			g.Do("click BUY");
@@ -302,7 +311,10 @@ public class JobTests
 			Assert.Equal(string.Empty, g.M.selectedItem[ShopItem.Category.Hats]);
 			Assert.False(cap.enabled);
 
-			g.Do("click trail", "click storeBack", "wait 0.1");
+			g.Do("click trail", "wait 0.1", "click BUY");
+			Assert.Equal("Fire Trail", g.Field<TrailManager>(g.J, "trail").renderer.material.mainTexture.name);
+			Assert.True(g.Said("analytics: Bought [Fire Trail]"));
+			g.Do("click storeBack", "wait 0.1");
 			Assert.Equal(Master.GameState.Title, g.M.gameState);
 		}
 	}
@@ -313,6 +325,7 @@ public class JobTests
 		using (TestGame g = new TestGame(TestGame.Returning)) {
 			g.Do("wait 0.1", "click settings");
 			Assert.Equal(Master.GameState.Settings, g.M.gameState);
+			Assert.True(g.Said("analytics: Settings"));
 			g.Do("wait 0.1");
 			Assert.True(g.Shows("Very Low"));
 			g.Do("click Low", "click OK", "wait 0.1");
@@ -320,8 +333,10 @@ public class JobTests
 			Assert.Contains("quality\t1", File.ReadAllText(g.prefs));
 			Assert.Equal(Master.GameState.Title, g.M.gameState);
 			g.Start();
-			g.Do("wait 0.1");
+			g.Do("wait 0.1", "tap", "tap", "wait 0.5");
 			Assert.Equal(Master.Quality.Low, g.M.quality);
+			Assert.True(g.Said("sound: thud"));
+			Assert.False(g.J.GetComponentInChildren<ParticleSystem>().isPlaying);
 		}
 	}
 

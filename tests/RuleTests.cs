@@ -188,6 +188,9 @@ public class RuleTests
 			}
 			bat.Init(5);
 			Assert.InRange(g.Field<float>(bat, "speed"), 0.6f, 1.1f);
+			float x = platform.transform.position.x;
+			g.Do("wait 0.5");
+			Assert.NotEqual(x, platform.transform.position.x);
 		}
 	}
 

@@ -81,9 +81,10 @@ namespace UnityEngine
 		public bool clickable;
 		internal string key;
 
+		// A text's line breaks answer to spaces, as a typed name has none.
 		public bool Answers(string name)
 		{
-			return name == kind || name == text || name == image || name == style;
+			return name == kind || name == text || name == (text ?? string.Empty).Replace('\n', ' ') || name == image || name == style;
 		}
 
 		public override string ToString()
