@@ -75,13 +75,13 @@ public class JobTests
 	{
 		using (TestGame g = TestGame.Playing()) {
 			LevelManager level = g.M.levelManager;
-			Assert.True(ObjectPoolManager.instance.transform.childCount > 100);
+			Assert.True(ObjectPoolManager.instance.transform.GetChildCount() > 100);
 			for (int b = 2; b < 60; b++) {
 				if (b % 2 == 0) level.GeneratePlatformBlock(b);
 				else level.GenerateCoinBlock(b);
 			}
 			Component[] parts = level.GetComponentsInChildren<Component>(false);
-			Assert.Contains(parts, c => c is BigPlatformController && c.transform.childCount >= 2);
+			Assert.Contains(parts, c => c is BigPlatformController && c.transform.GetChildCount() >= 2);
 			Assert.Contains(parts, c => c is CrumblingPlatform);
 			Assert.Contains(parts, c => c is MovingPlatform);
 			Assert.Contains(parts, c => c is Enemy);

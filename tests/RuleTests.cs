@@ -75,15 +75,15 @@ public class RuleTests
 			pool.prefab = g.M.levelManager.bigPlatforms[1];
 			GameObject big = pool.instantiate(new Vector3(0, 500, 0), Quaternion.identity);
 			g.Do("wait 0.05");
-			Transform[] pieces = Enumerable.Range(0, big.transform.childCount).Select(i => big.transform.GetChild(i)).ToArray();
+			Transform[] pieces = Enumerable.Range(0, big.transform.GetChildCount()).Select(i => big.transform.GetChild(i)).ToArray();
 			Assert.Equal(new[] { -2f, 0f, 2f }, pieces.Select(p => p.position.x));
 			pool.recycle(big);
 			Assert.False(big.active);
-			Assert.Equal(0, big.transform.childCount);
+			Assert.Equal(0, big.transform.GetChildCount());
 			Assert.All(pieces, p => Assert.Same(ObjectPoolManager.instance.transform, p.parent));
 			Assert.Same(big, pool.instantiate(new Vector3(0, 600, 0), Quaternion.identity));
 			Assert.True(big.active);
-			Assert.Equal(3, big.transform.childCount);
+			Assert.Equal(3, big.transform.GetChildCount());
 			Assert.Equal(600, big.transform.GetChild(0).position.y);
 
 			GameObject loose = new GameObject("loose");

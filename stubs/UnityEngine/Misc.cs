@@ -25,11 +25,9 @@ namespace UnityEngine
 		public static float deltaTime;
 		public static float time;
 		public static float realtimeSinceStartup;
-		public static int frameCount;
 
 		internal static void Advance()
 		{
-			frameCount++;
 			deltaTime = frameTime * timeScale;
 			time += deltaTime;
 			realtimeSinceStartup += frameTime;
@@ -39,7 +37,6 @@ namespace UnityEngine
 		{
 			timeScale = 1;
 			deltaTime = time = realtimeSinceStartup = 0;
-			frameCount = 0;
 		}
 	}
 
@@ -65,7 +62,6 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysHeld.Contains(key) && !keysWereHeld.Contains(key); }
