@@ -71,11 +71,10 @@ public static class Program
 			Engine.Step();
 			break;
 		case "click":
-			int n;
-			int last = words.Length > 2 && int.TryParse(words[words.Length - 1], out n) ? 1 : 0;
-			if (last == 0) n = 1;
-			else n = int.Parse(words[words.Length - 1]);
-			string name = string.Join(" ", words.Skip(1).Take(words.Length - 1 - last));
+			int n = 1;
+			bool counted = words.Length > 2 && int.TryParse(words[words.Length - 1], out n);
+			if (!counted) n = 1;
+			string name = string.Join(" ", words.Skip(1).Take(words.Length - (counted ? 2 : 1)));
 			if (!GUI.Click(name, n)) print("no control: " + name);
 			Engine.Step();
 			break;
