@@ -92,6 +92,7 @@ public class ShopItem : ITouchListItem
             if(GUILayout.Button("BUY", GUILayout.Width(height * 0.5f), GUILayout.Height(height * 0.5f)))
             {
                 Master.instance.boughtItems.Add(name);
+                Master.instance.selectedItem[category] = name;
                 Master.instance.jumper.EnableApparel(category, name);
                 // The canAfford check keeps price at most coins, so the balance stays at zero or
                 // above, e.g. 120 - 50 leaves 70.

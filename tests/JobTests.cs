@@ -303,13 +303,16 @@ public class JobTests
 			Assert.True(cap.enabled);
 			Assert.Contains("boughtItems\tRed Cap", File.ReadAllText(g.prefs));
 
-			g.Do("tap 100 650");
-			Assert.Equal("Red Cap", g.M.selectedItem[ShopItem.Category.Hats]);
+			Assert.Contains("selectedHats\tRed Cap", File.ReadAllText(g.prefs));
 			g.Do("wait 0.1");
 			Assert.True(g.Shows("Selected"));
+
 			g.Do("tap 100 650");
 			Assert.Equal(string.Empty, g.M.selectedItem[ShopItem.Category.Hats]);
 			Assert.False(cap.enabled);
+			g.Do("tap 100 650");
+			Assert.Equal("Red Cap", g.M.selectedItem[ShopItem.Category.Hats]);
+			Assert.True(cap.enabled);
 
 			g.Do("click trail", "wait 0.1", "click BUY");
 			Assert.Equal("Fire Trail", g.Field<TrailManager>(g.J, "trail").renderer.material.mainTexture.name);
