@@ -137,19 +137,12 @@ public class JobTests
 		}
 	}
 
-	static GameObject StillBat(TestGame g, GameObject prefab)
-	{
-		GameObject bat = g.Place(prefab);
-		bat.GetComponent<Enemy>().enabled = false;
-		return bat;
-	}
-
 	[Fact]
 	public void ABatKillsUnlessImmuneOrSavedByACrystal()
 	{
 		using (TestGame g = TestGame.Playing()) {
 			g.M.saviorCrystals = 1;
-			GameObject bat = StillBat(g, g.M.levelManager.enemies[0]);
+			GameObject bat = g.StillBat(g.M.levelManager.enemies[0]);
 			g.Do("wait 0.05");
 			Assert.Equal(0, g.M.saviorCrystals);
 			Assert.False(bat.collider.enabled);
@@ -158,14 +151,14 @@ public class JobTests
 
 			g.Place(g.M.levelManager.boosters[0]);
 			g.Do("wait 0.1");
-			bat = StillBat(g, g.M.levelManager.enemies[0]);
+			bat = g.StillBat(g.M.levelManager.enemies[0]);
 			g.Do("wait 0.05");
 			Assert.False(bat.collider.enabled);
 			Assert.True(g.Said("sound: killBat"));
 			Assert.False(g.J.IsDying);
 
 			g.Do("wait 3");
-			StillBat(g, g.M.levelManager.enemies[0]);
+			g.StillBat(g.M.levelManager.enemies[0]);
 			g.Do("wait 0.05");
 			Assert.True(g.J.IsDying);
 			Assert.True(g.Said("sound: falling"));
@@ -200,7 +193,7 @@ public class JobTests
 		using (TestGame g = TestGame.Playing()) {
 			g.Place(g.M.levelManager.boosters[0]);
 			g.Do("wait 0.1");
-			StillBat(g, g.J.rainbowBat);
+			g.StillBat(g.J.rainbowBat);
 			g.Do("wait 0.05");
 			Assert.Equal(1000u, g.J.Coins);
 			Assert.True(g.M.gamePaused);
@@ -233,7 +226,7 @@ public class JobTests
 
 	static void Die(TestGame g)
 	{
-		StillBat(g, g.M.levelManager.enemies[0]);
+		g.StillBat(g.M.levelManager.enemies[0]);
 		g.Do("wait 2.2");
 	}
 

@@ -210,7 +210,7 @@ public class RuleTests
 	{
 		using (TestGame g = TestGame.Playing()) {
 			g.Do("wait 0.5");
-			StillBat(g);
+			g.StillBat(g.M.levelManager.enemies[0]);
 			g.Do("wait 2.2", "wait 0.1");
 			Assert.DoesNotContain(g.lines, l => l.StartsWith("facebook"));
 			Assert.False(g.Shows("INVITE FRIENDS AND GET A SAVIOR CRYSTAL!"));
@@ -221,10 +221,5 @@ public class RuleTests
 			Assert.True(g.Said("facebook: request Come to nobody"));
 			Assert.Equal(0, g.M.saviorCrystals);
 		}
-	}
-
-	static void StillBat(TestGame g)
-	{
-		g.Place(g.M.levelManager.enemies[0]).GetComponent<Enemy>().enabled = false;
 	}
 }

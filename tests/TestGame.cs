@@ -57,11 +57,20 @@ public class TestGame : IDisposable
 		return placed;
 	}
 
+	/// <summary>A bat placed in the jumper's way, held still.</summary>
+	public GameObject StillBat(GameObject prefab)
+	{
+		GameObject bat = Place(prefab);
+		bat.GetComponent<Enemy>().enabled = false;
+		return bat;
+	}
+
 	public T Field<T>(object target, string name)
 	{
-		System.Type type = target.GetType();
-		while (type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public) == null) type = type.BaseType;
-		return (T)type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+		for (System.Type type = target.GetType(); ; type = type.BaseType) {
+			System.Reflection.FieldInfo field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			if (field != null) return (T)field.GetValue(target);
+		}
 	}
 
 	public void Dispose()
