@@ -116,6 +116,8 @@ public class Master : MonoBehaviour {
 			measuringQuality = true;
 			measureStart = Time.realtimeSinceStartup;
 			measuredFrames = 0;
+		} else {
+			quality = (Quality)PlayerPrefs.GetInt("quality", (int)Quality.High);
 		}
 	}
 	
