@@ -541,7 +541,7 @@ public class Jumper : MonoBehaviour {
 				|| Master.instance.gameState == Master.GameState.Store
 				|| Master.instance.gameState == Master.GameState.Settings) {
 								
-				if (Master.instance.gameState == Master.GameState.Play) {
+				if (Master.instance.gameState == Master.GameState.Play && state != State.Dead) {
 										
 					//update accumulated highest and average score and distance
 					if (score > Master.instance.maxScore) {

@@ -319,6 +319,8 @@ public class JobTests
 	public void SettingsKeepTheChosenQuality()
 	{
 		using (TestGame g = new TestGame(TestGame.Returning)) {
+			g.Do("wait 0.02");
+			Assert.True(Decorated(g));
 			g.Do("wait 0.1", "click settings");
 			Assert.Equal(Master.GameState.Settings, g.M.gameState);
 			Assert.True(g.Said("analytics: Settings"));
@@ -329,11 +331,19 @@ public class JobTests
 			Assert.Contains("quality\t1", File.ReadAllText(g.prefs));
 			Assert.Equal(Master.GameState.Title, g.M.gameState);
 			g.Start();
+			g.Do("wait 0.02");
+			Assert.False(Decorated(g));
 			g.Do("wait 0.1", "tap", "tap", "wait 0.5");
 			Assert.Equal(Master.Quality.Low, g.M.quality);
 			Assert.True(g.Said("sound: thud"));
 			Assert.False(g.J.GetComponentInChildren<ParticleSystem>().isPlaying);
 		}
+	}
+
+	/// <summary>Whether the level holds torches or deco effects.</summary>
+	static bool Decorated(TestGame g)
+	{
+		return g.M.levelManager.GetComponentsInChildren<Component>(false).Any(c => c is Billboard || c is LightBeamMover || c is SwirlingMistPositioner);
 	}
 
 	[Fact]
@@ -413,12 +423,17 @@ public class JobTests
 	public void KeyCGivesCoinsAndEscapeLeavesPlayThenQuits()
 	{
 		using (TestGame g = TestGame.Playing()) {
-			g.Do("key C");
+			g.Do("wait 0.5");
+			Die(g);
+			g.Do("key Escape");
+			Assert.Equal(Master.GameState.Title, g.M.gameState);
+			Assert.Equal(1, g.M.distanceCount);
+			g.Do("tap", "key C");
 			Assert.Equal(1000u, g.M.coins);
 			Assert.Equal(10, g.M.saviorCrystals);
 			g.Do("wait 0.5", "key Escape");
 			Assert.Equal(Master.GameState.Title, g.M.gameState);
-			Assert.Equal(1, g.M.distanceCount);
+			Assert.Equal(2, g.M.distanceCount);
 			Assert.Contains("coins\t1000", File.ReadAllText(g.prefs));
 			g.Do("key Escape");
 			Assert.True(g.Said("quit"));
