@@ -67,6 +67,7 @@ public static class Program
 			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
 			Input.keysHeld.Add(key);
 			Engine.Step();
+			Wait(words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0);
 			Input.keysHeld.Remove(key);
 			Engine.Step();
 			break;
@@ -103,10 +104,21 @@ public static class Program
 	{
 		Input.mousePosition = new Vector3(x, y, 0);
 		Input.mouseHeld = true;
+		Touching(TouchPhase.Began, x, y);
 		Engine.Step();
+		Touching(TouchPhase.Stationary, x, y);
 		Wait(seconds);
 		Input.mouseHeld = false;
+		Touching(TouchPhase.Ended, x, y);
 		Engine.Step();
+		Input.touches = new Touch[0];
+	}
+
+	/// <summary>On a device a press is a one-finger touch too, beside the mouse the engine emulates from it.</summary>
+	static void Touching(TouchPhase phase, float x, float y)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+			Input.touches = new[] { new Touch { position = new Vector2(x, y), phase = phase, deltaTime = Time.frameTime } };
 	}
 
 	static void Swipe(float dy)

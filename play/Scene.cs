@@ -80,6 +80,8 @@ public static class Scene
 			Item(ShopItem.Category.Hats, "Red Cap", 100),
 			Item(ShopItem.Category.Hats, "Top Hat", 500),
 			Item(ShopItem.Category.Hats, "Crown", 2000),
+			Item(ShopItem.Category.Hats, "Wizard Hat", 3000),
+			Item(ShopItem.Category.Hats, "Viking Helmet", 4000),
 			Item(ShopItem.Category.Glasses, "Sunglasses", 150),
 			Item(ShopItem.Category.Glasses, "Monocle", 800),
 			Item(ShopItem.Category.Trail, "Fire Trail", 300),
@@ -100,7 +102,8 @@ public static class Scene
 		Add<MaterialSwitcher>("Material Switcher").materials = new List<Material> { platformMaterial, coinMaterial, batMaterial, backdropMaterial };
 
 		LevelManager level = Add<LevelManager>("Level");
-		level.floor = Prefab(Box("Floor", "Platform", new Vector3(0, 0, 1), new Vector3(10, 1.2f, 1), platformMaterial, true));
+		// The floor's top stands at 0.5, below the monster's box even while the title's wobble swells it.
+		level.floor = Prefab(Box("Floor", "Platform", new Vector3(0, -0.1f, 1), new Vector3(10, 1.2f, 1), platformMaterial, true));
 		level.platforms = new List<GameObject> {
 			Prefab(Box("Platform", "Platform", Vector3.zero, new Vector3(2, 0.4f, 1), platformMaterial, true)),
 			Prefab(Box("Mossy Platform", "Platform", Vector3.zero, new Vector3(2, 0.4f, 1), platformMaterial, true)),

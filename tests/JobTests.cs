@@ -28,16 +28,20 @@ public class JobTests
 	[Fact]
 	public void TheFirstGameShowsTheInstructionsThenPlays()
 	{
-		using (TestGame g = new TestGame(TestGame.Returning)) {
-			g.Do("wait 0.1", "tap");
+		// With this seed the title's wobble is still swelling the monster when play starts.
+		using (TestGame g = new TestGame(null, "--seed", "9")) {
+			g.Do("wait 3", "click NOT NOW, THANKS", "wait 1", "tap");
 			Assert.Equal(Master.GameState.Instructions, g.M.gameState);
 			Assert.True(g.M.instructions.gameObject.active);
 			Assert.True(g.Shows("1. TILT TO MOVE"));
-			g.Do("tap");
+			g.Do("wait 1", "tap");
 			Assert.Equal(Master.GameState.Play, g.M.gameState);
 			Assert.False(g.M.instructions.gameObject.active);
 			Assert.Equal(1, g.M.numGames);
 			Assert.True(g.Said("analytics: Game"));
+			g.Do("wait 1");
+			Assert.True(g.Said("sound: thud"));
+			Assert.True(g.J.transform.position.y > 1);
 		}
 	}
 
@@ -59,10 +63,7 @@ public class JobTests
 			g.Do("tilt 0.3", "wait 0.2");
 			Assert.True(g.J.transform.position.x < x - 0.3f);
 			x = g.J.transform.position.x;
-			g.Do("tilt 0");
-			Input.keysHeld.Add(KeyCode.RightArrow);
-			g.Do("wait 0.4");
-			Input.keysHeld.Clear();
+			g.Do("tilt 0", "key RightArrow 0.4");
 			Assert.True(g.J.transform.position.x > x + 0.3f);
 
 			g.Do("tilt 1", "wait 0.5");
@@ -306,6 +307,8 @@ public class JobTests
 			g.Do("tap 100 650");
 			Assert.Equal("Red Cap", g.M.selectedItem[ShopItem.Category.Hats]);
 			Assert.True(cap.enabled);
+			g.Do("swipe 60", "wait 1", "tap 100 650");
+			Assert.Equal("Red Cap", g.M.selectedItem[ShopItem.Category.Hats]);
 
 			g.Do("click trail", "wait 0.1", "click BUY");
 			Assert.Equal("Fire Trail", g.Field<TrailManager>(g.J, "trail").renderer.material.mainTexture.name);

@@ -111,7 +111,9 @@ public class RuleTests
 	public void TheShopListSelectsByTapNotBySwipeAndNotPastItsRows()
 	{
 		using (TestGame g = new TestGame(TestGame.Returning + "boughtItems\tRed Cap;Crown\n", "--android")) {
-			g.Do("wait 0.1", "click shop", "wait 0.1");
+			g.Do("wait 0.1", "click shop", "wait 0.1", "tap 100 650");
+			Assert.Equal("Red Cap", g.M.selectedItem[ShopItem.Category.Hats]);
+			g.Do("tap 100 650");
 			Touch(g, 140, 0, 0);
 			Assert.Equal(string.Empty, g.M.selectedItem[ShopItem.Category.Hats]);
 			Touch(g, 320, 0, 0);
