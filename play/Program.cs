@@ -117,21 +117,26 @@ public static class Program
 	/// <summary>On a device a press is a one-finger touch too, beside the mouse the engine emulates from it.</summary>
 	static void Touching(TouchPhase phase, float x, float y)
 	{
-		if (Application.platform == RuntimePlatform.Android)
-			Input.touches = new[] { new Touch { position = new Vector2(x, y), phase = phase, deltaTime = Time.frameTime } };
+		if (Application.platform == RuntimePlatform.Android) Finger(phase, new Vector2(x, y), 0);
+	}
+
+	/// <summary>One finger touching for the next frame, moved dy pixels since the last.</summary>
+	static void Finger(TouchPhase phase, Vector2 at, float dy)
+	{
+		Input.touches = new[] { new Touch { position = at, deltaPosition = new Vector2(0, dy), phase = phase, deltaTime = Time.frameTime } };
 	}
 
 	static void Swipe(float dy)
 	{
 		Vector2 at = new Vector2(CentreX, CentreY);
-		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Began, deltaTime = Time.frameTime } };
+		Finger(TouchPhase.Began, at, 0);
 		Engine.Step();
 		for (int i = 0; i < 4; i++) {
 			at.y += dy / 4;
-			Input.touches = new[] { new Touch { position = at, deltaPosition = new Vector2(0, dy / 4), phase = TouchPhase.Moved, deltaTime = Time.frameTime } };
+			Finger(TouchPhase.Moved, at, dy / 4);
 			Engine.Step();
 		}
-		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Ended, deltaTime = Time.frameTime } };
+		Finger(TouchPhase.Ended, at, 0);
 		Engine.Step();
 		Input.touches = new Touch[0];
 		Engine.Step();

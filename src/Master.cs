@@ -2,7 +2,7 @@
  * The game's state that outlives a level reload: the parts of the current level register here in
  * their Awake, and what the player earns and sets is kept here and saved through PlayerPrefs. When
  * no quality has been saved yet, the frame rate is measured over a couple of seconds of real time
- * once the level is up, and the quality is picked from it.
+ * once the level is up, and the quality is picked from it; a saved one is read as the level comes up.
  */
 using UnityEngine;
 using System;
@@ -147,9 +147,6 @@ public class Master : MonoBehaviour {
 		lastDistance = PlayerPrefs.GetFloat("lastDistance", 0);
 		averageDistance = PlayerPrefs.GetFloat("averageDistance", 0);
 		distanceCount = PlayerPrefs.GetInt("distanceCount", 0);
-		if (PlayerPrefs.HasKey("quality")) {
-			quality = (Quality)PlayerPrefs.GetInt("quality", (int)Quality.High);
-		}
 		boughtItems = new List<string>(PlayerPrefs.GetString("boughtItems", string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
 		foreach (ShopItem.Category category in Enum.GetValues(typeof(ShopItem.Category))) {
 			selectedItem[category] = PlayerPrefs.GetString("selected" + category, string.Empty);
