@@ -281,7 +281,8 @@ public class GUIMain : MonoBehaviour
 			GUILayout.FlexibleSpace();
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
-			GUIUtils.DrawOutlinedTextLayout("V" + GoogleAnalytics.instance.appVersion, "Label", Color.gray, Color.black, 2f, Master.instance.quality != Master.Quality.VeryLow);			
+			if (GoogleAnalytics.instance)
+				GUIUtils.DrawOutlinedTextLayout("V" + GoogleAnalytics.instance.appVersion, "Label", Color.gray, Color.black, 2f, Master.instance.quality != Master.Quality.VeryLow);			
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();	
 			GUILayout.Space(5 + bannerHeight);			

@@ -321,7 +321,7 @@ public class GUIUtils
     {
         if (qualitiAllows)
         {
-            GUIStyle backupStyle = style;
+            Color backupColor = style.normal.textColor;
             style.normal.textColor = outColor;
             position.x -= offset;
             GUI.Label(position, text, style);
@@ -335,8 +335,7 @@ public class GUIUtils
             position.y -= offset;
             style.normal.textColor = inColor;
             GUI.Label(position, text, style);
-            style = backupStyle;
-            style.normal.textColor = Color.white;
+            style.normal.textColor = backupColor;
         }
         else
         {

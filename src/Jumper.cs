@@ -335,6 +335,7 @@ public class Jumper : MonoBehaviour {
 				case State.Rest:
 					if (!Input.GetMouseButton(0)) {
 						EndSkill(false);
+						break;
 					}
 					
 					bool ray = Physics.Raycast(transform.position, -Vector3.up, 1f);
@@ -361,8 +362,10 @@ public class Jumper : MonoBehaviour {
 						
 						pos = restingPos + new Vector3(shakerX * factor * 0.07f, shakerY * factor * 0.07f, 0);
 						
-						leftEye.transform.localScale = new Vector3(1f, 1f - factor, 1f);
-						rightEye.transform.localScale = new Vector3(1f, 1f - factor, 1f);
+						if (eyes) {
+							leftEye.transform.localScale = new Vector3(1f, 1f - factor, 1f);
+							rightEye.transform.localScale = new Vector3(1f, 1f - factor, 1f);
+						}
 					}	
 					break;
 					

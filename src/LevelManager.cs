@@ -300,6 +300,7 @@ public class LevelManager : MonoBehaviour {
 			GameObject treeObject = CreateLevelObject(tree, 
 				new Vector3( backdropx, lastBackY + backDropSize * 0.25f + Random.value * backDropSize * 0.5f, backdropDistance - 0.01f), tree.transform.rotation, block
 				);
+			backs.Add(treeObject);
 		}
 	}
 	
@@ -362,7 +363,7 @@ public class LevelManager : MonoBehaviour {
 			float x = Random.value * platformWidth - platformWidth * 0.5f;
 			
 			if ( CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, x, currY, blockIdx )) {
-				if ( blockIdx < 5 ) {
+				if ( blockIdx < 5 && addedHeight > 0 ) { // a booster, placed at height 0, stays
 					prefab = bigPlatforms[Random.Range(0, bigPlatforms.Count)];
 				}
 			}
@@ -499,16 +500,16 @@ public class LevelManager : MonoBehaviour {
 						prefab = bigCoins[Random.Range(0, bigCoins.Count)];
 						objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ),Quaternion.identity , blockIdx));
 					} else {
+						if ( hasBooster && Random.value < boosterProb ) {
+							hasBooster = false;
+							prefab = GetBooster();
+						}
+						
 						objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ),Quaternion.identity , blockIdx));
 						objects.Add(CreateLevelObject( prefab, new Vector3( -prefY, currY, 0 ),Quaternion.identity , blockIdx));
 					
 					
 						CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, prefY, currY, blockIdx );
-						
-						if ( hasBooster && Random.value < boosterProb ) {
-							hasBooster = false;
-							prefab = GetBooster();
-						}
 					}
 					prefX = 0;
 					

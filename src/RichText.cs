@@ -81,6 +81,8 @@ public class RichText
         List<string> textStrings = new List<string>();
         string styleString = string.Empty;
         string textString = string.Empty;
+        if (text[0] != '<') //text before the first tag takes the plain label style
+            styleNames.Add("label");
 
         while (true)
         {
@@ -88,7 +90,7 @@ public class RichText
 
             if (c == '<') //Style tag
             {
-                if (textString != string.Empty) //preserve the previous text
+                if (textString != string.Empty || styleNames.Count > textStrings.Count) //preserve the previous text; a tag with none gets an empty one, so each style keeps its text
                 {
                     textStrings.Add(textString);
                     textString = string.Empty;
@@ -166,7 +168,7 @@ public class RichText
                     if (str != string.Empty)
                     {
                         bool breakLine = false;
-                        if (splitByBreaks.Length > 1 && j == words.Length - 1)
+                        if (l < splitByBreaks.Length - 1 && j == words.Length - 1)
                             breakLine = true;
 
                         str += ' ';
@@ -197,21 +199,17 @@ public class RichText
                 }
 
                 curLine = new TextLine();
-                curLine.Words.Add(w);
-                curSize = w.Size.x;
-                continue;
+                curSize = 0;
             }
-            else
+
+            curLine.Words.Add(w);
+            curSize += w.Size.x;
+            if (w.BreakLine)
             {
-                curLine.Words.Add(w);
-                curSize += w.Size.x;
-                if (w.BreakLine)
-                {
-                    curLine.CalcSize();
-                    Lines.Add(curLine);
-                    curLine = new TextLine();
-                    curSize = 0;
-                }
+                curLine.CalcSize();
+                Lines.Add(curLine);
+                curLine = new TextLine();
+                curSize = 0;
             }
         }
 

@@ -180,7 +180,8 @@ public class TouchList
 		touchPosY+=scrollPosition.y;
 		touchPosY-=area.y;
 		int row= (int)(touchPosY/itemHeight);
-		row= Mathf.Min(row,items.Count);
+		// Below the last row, -1: no row.
+		row= row<items.Count ? row : -1;
 		return row;
 	}
 

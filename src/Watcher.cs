@@ -30,7 +30,8 @@ public class Watcher : MonoBehaviour
 	
 	void Update(){
 
-		if (!alive)
+		// A paused game (time scale 0) gives no frame time to sample.
+		if (!alive || Time.deltaTime == 0)
 		{
 			return;
 		}

@@ -22,6 +22,12 @@ public class JobTests
 			Assert.True(g.Said("analytics: Title"));
 			g.Do("click NOT NOW, THANKS", "click MORE GAMES");
 			Assert.True(g.Said("url: market://search?q=pub:Melnetor"));
+
+			// Without the analytics plug-in the title is drawn whole, with no version.
+			GoogleAnalytics.instance = null;
+			g.Do("wait 0.1");
+			Assert.True(g.Shows("settings"));
+			Assert.False(g.Shows("V1.0"));
 		}
 	}
 
@@ -95,6 +101,14 @@ public class JobTests
 			Assert.Same(ObjectPoolManager.instance.transform, floor.transform.parent);
 			Assert.Same(floor, ObjectPoolManager.createPooled(level.floor, Vector3.zero, Quaternion.identity));
 			Assert.True(floor.active);
+
+			// The torches of the first strips go back to the pool once the monster is far above.
+			Assert.Contains(level.GetComponentsInChildren<Billboard>(false), t => t.transform.position.y < 0);
+			for (int i = 0; i < 8; i++) {
+				g.Place(level.boosters[0]);
+				g.Do("wait 1.5");
+			}
+			Assert.DoesNotContain(level.GetComponentsInChildren<Billboard>(false), t => t.transform.position.y < 0);
 		}
 	}
 

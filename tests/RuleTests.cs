@@ -30,6 +30,14 @@ public class RuleTests
 		text.rect = new Rect(0, 0, 60, 0);
 		text.Text = "<label>one two three";
 		Assert.Equal(3, Lines(text).Count);
+
+		// Text before the first tag is a plain label; of two tags in a row the second styles the text.
+		text.rect = new Rect(0, 0, 400, 0);
+		text.Text = "plain <label#1,0,0,1><title>red <label>on";
+		TextWord[] words = Lines(text).SelectMany(l => l.Words).ToArray();
+		Assert.Equal(new[] { "plain ", "red ", "on " }, words.Select(w => w.Text));
+		Assert.Equal(new[] { "label", "title", "label" }, words.Select(w => w.Style));
+		Assert.Equal(new[] { Color.white, Color.red, Color.red }, words.Select(w => w.Color));
 	}
 
 	[Fact]
@@ -125,6 +133,13 @@ public class RuleTests
 			Touch(g, 650, 10, 2);
 			Assert.Equal("Crown", g.M.selectedItem[ShopItem.Category.Hats]);
 			Assert.Equal(140, g.Field<Vector2>(list, "scrollPosition").y);
+
+			// A touch below the two glasses picks no row.
+			g.Do("click glasses", "wait 0.1");
+			Input.touches = new[] { new Touch { position = new Vector2(100, 288), phase = TouchPhase.Began, deltaTime = Time.frameTime } };
+			g.Do("wait 0.02");
+			Input.touches = new Touch[0];
+			Assert.Equal(-1, g.Field<int>(list, "selected"));
 		}
 	}
 
