@@ -617,20 +617,20 @@ public class Jumper : MonoBehaviour {
 				eyeTime += Time.deltaTime;
 				if (eyeTime >= 2) {
 					eyeTime = 0;
-					float ymove = Random.value * eyeRadius - eyeRadius * 0.5f;
 					float xmove = Random.value * eyeRadius - eyeRadius * 0.5f;
+					float ymove = Random.value * eyeRadius - eyeRadius * 0.5f;
 					if (Random.value < 0.25f) {
-						ymove = 0;
 						xmove = 0;
+						ymove = 0;
 					}
 					
 					eyePos = leftEyeOrigin;
-					eyePos.x += ymove;
-					eyePos.y += xmove;
+					eyePos.x += xmove;
+					eyePos.y += ymove;
 					iTween.MoveTo(leftEye, iTween.Hash("position", eyePos, "time", 1.0f, "isLocal", true));
 					eyePos = rightEyeOrigin;
-					eyePos.x += ymove;
-					eyePos.y += xmove;
+					eyePos.x += xmove;
+					eyePos.y += ymove;
 					iTween.MoveTo(rightEye, iTween.Hash("position", eyePos, "time", 1.0f, "isLocal", true));
 				}
 				
@@ -642,20 +642,20 @@ public class Jumper : MonoBehaviour {
 					eyeAngle -= 2 * Mathf.PI;
 				}
 				
-				float ymove = eyeRadius * 0.5f * Mathf.Cos(eyeAngle);
-				float xmove = eyeRadius * 0.5f * Mathf.Sin(eyeAngle);
+				float xmove = eyeRadius * 0.5f * Mathf.Cos(eyeAngle);
+				float ymove = eyeRadius * 0.5f * Mathf.Sin(eyeAngle);
 					
 				eyePos = leftEyeOrigin;
-				eyePos.x += ymove;
-				eyePos.y += xmove;
+				eyePos.x += xmove;
+				eyePos.y += ymove;
 				leftEye.transform.localPosition = eyePos;
 				
-				ymove = eyeRadius * 0.5f * Mathf.Cos(-eyeAngle);
-				xmove = eyeRadius * 0.5f * Mathf.Sin(-eyeAngle);
+				xmove = eyeRadius * 0.5f * Mathf.Cos(-eyeAngle);
+				ymove = eyeRadius * 0.5f * Mathf.Sin(-eyeAngle);
 					
 				eyePos = rightEyeOrigin;
-				eyePos.x += ymove;
-				eyePos.y += xmove;
+				eyePos.x += xmove;
+				eyePos.y += ymove;
 				rightEye.transform.localPosition = eyePos;
 			}
 		}
@@ -816,7 +816,7 @@ public class Jumper : MonoBehaviour {
 		} else if (collision.collider.tag == "Booster") {
 			if (state != State.Dying) {
 				So.instance.playSound(pickBoosterSound, transform.position);
-				Booster booster = (Booster)collision.collider.GetComponent<Booster>();
+				Booster booster = collision.collider.GetComponent<Booster>();
 				if (booster.type == Booster.Type.Speed) {
 					
 					So.instance.playSound(exilaratedSound, transform.position);
