@@ -53,7 +53,7 @@ public class LevelManager : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		jumper = GameObject.FindWithTag("Player").GetComponent<Jumper>();
 		objects.Add(CreateLevelObject(floor, floor.transform.position, floor.transform.rotation, 0));
 		backDropSize = 2 * (jumper.cameraDistance + backdropDistance) * Mathf.Tan(Camera.main.fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -178,11 +178,11 @@ public class LevelManager : MonoBehaviour {
 				for ( int i = 0; i < XFacebook.instance.leaderBoard.Count; i++) {
 					string id = XFacebook.instance.leaderBoard[i];
 					if ( id == FB.UserId ) continue;
-					uint score = (XFacebook.instance.scores[id]);
+					uint score = XFacebook.instance.scores[id];
 					
 					
-					float scoreP = (float)Master.instance.maxScore / (Master.instance.topDistance);
-					float scoreY = (float)score / scoreP + 1.2f;
+					float scoreP = Master.instance.maxScore / Master.instance.topDistance;
+					float scoreY = score / scoreP + 1.2f;
 					
 					if ( scoreY > 2 ) {
 						GameObject marker = (GameObject)GameObject.Instantiate(markerFriend, new Vector3(0, scoreY, -1), markerFriend.transform.rotation);
@@ -332,8 +332,6 @@ public class LevelManager : MonoBehaviour {
 		while ( currY < endY ) {
 			float addedHeight = 1;
 			
-			float boundedBlockIndex = (float) blockIdx;
-							
 			float height = minimumPlatformDistance + ( maximumPlatformDistance - minimumPlatformDistance ) * Random.value;
 			if ( cur == 0 ) {
 				height = (minimumPlatformDistance + maximumPlatformDistance) * 0.5f;
@@ -342,9 +340,9 @@ public class LevelManager : MonoBehaviour {
 			
 			GameObject prefab = platforms[Random.Range(0, platforms.Count)];
 			
-			float specialProb = boundedBlockIndex*0.01f;
+			float specialProb = blockIdx*0.01f;
 			
-			float bigProb = 1.0f/((boundedBlockIndex+1)*0.1f);
+			float bigProb = 1.0f/((blockIdx+1)*0.1f);
 			if ( bigProb > 0.5f ) bigProb = 0.5f;
 			if ( bigProb < 0.1f ) bigProb = 0.1f;
 			
@@ -419,7 +417,7 @@ public class LevelManager : MonoBehaviour {
 			case 0 :
 	
 				float height = (endY - startY) / 12;
-				float prefY = 0;
+				float coinX = 0;
 				float angle = 0;
 				while ( currY < endY ) {
 					currY+=height;
@@ -436,55 +434,55 @@ public class LevelManager : MonoBehaviour {
 						prefab = GetBooster();
 					}
 					
-					prefY = Mathf.Sin(angle) * platformWidth * 0.5f;
+					coinX = Mathf.Sin(angle) * platformWidth * 0.5f;
 					
-					objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ),Quaternion.identity , blockIdx));
+					objects.Add(CreateLevelObject( prefab, new Vector3( coinX, currY, 0 ),Quaternion.identity , blockIdx));
 					if (Mathf.Abs(angle-90*Mathf.Deg2Rad) < 0.2f ||Mathf.Abs(angle - 270*Mathf.Deg2Rad) < 0.2f ) {
-						objects.Add(CreateLevelObject( prefab, new Vector3( -prefY, currY, 0 ),Quaternion.identity , blockIdx));
+						objects.Add(CreateLevelObject( prefab, new Vector3( -coinX, currY, 0 ),Quaternion.identity , blockIdx));
 					}
 					
-					prefX = prefY;
+					prefX = coinX;
 					
 					cur++;
-					CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, prefY, currY, blockIdx );
+					CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, coinX, currY, blockIdx );
 				}
 				
 				break;
 			case 1:
 				
 				height = 1;
-				prefY = 0;
+				coinX = 0;
 				float prefAngle= 0;
 				while ( currY < endY ) {
 					currY+=height;
 					
 					GameObject prefab = coins[Random.Range(0, coins.Count)];
 					prefAngle = (currY - startY) / (endY - startY ) * Mathf.PI * 4 ;
-					prefY = Mathf.Sin(prefAngle) * platformWidth * (-0.5f);
+					coinX = Mathf.Sin(prefAngle) * platformWidth * (-0.5f);
 					
 					if ( hasBooster && Random.value < boosterProb ) {
 						hasBooster = false;
 						prefab = GetBooster();
 					}
 					
-					objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ), Quaternion.identity , blockIdx));
+					objects.Add(CreateLevelObject( prefab, new Vector3( coinX, currY, 0 ), Quaternion.identity , blockIdx));
 					
-					if ( Mathf.Abs(prefY - platformWidth * 0.5f) < 0.1f || Mathf.Abs(prefY - platformWidth * (-0.5f)) < 0.1f  ) {
-						objects.Add(CreateLevelObject( prefab, new Vector3( -prefY, currY, 0 ), Quaternion.identity , blockIdx));
+					if ( Mathf.Abs(coinX - platformWidth * 0.5f) < 0.1f || Mathf.Abs(coinX - platformWidth * (-0.5f)) < 0.1f  ) {
+						objects.Add(CreateLevelObject( prefab, new Vector3( -coinX, currY, 0 ), Quaternion.identity , blockIdx));
 					}
 					
 					
-					prefX = prefY;
+					prefX = coinX;
 					
 					cur++;
-					CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, prefY, currY, blockIdx );
+					CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, coinX, currY, blockIdx );
 				}
 				
 				break;
 			case 2:
 				
 				height = (endY - startY) / 12;
-				prefY = 0;
+				coinX = 0;
 				angle = 0;
 				while ( currY < endY ) {
 					currY+=height;
@@ -493,23 +491,23 @@ public class LevelManager : MonoBehaviour {
 					
 					angle += 30 * Mathf.Deg2Rad;
 				 
-					prefY = Mathf.Sin(angle) * platformWidth * 0.5f;
+					coinX = Mathf.Sin(angle) * platformWidth * 0.5f;
 					
-					if ( Mathf.Abs(prefY) < 0.5f ) {
-						prefY = 0;
+					if ( Mathf.Abs(coinX) < 0.5f ) {
+						coinX = 0;
 						prefab = bigCoins[Random.Range(0, bigCoins.Count)];
-						objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ),Quaternion.identity , blockIdx));
+						objects.Add(CreateLevelObject( prefab, new Vector3( coinX, currY, 0 ),Quaternion.identity , blockIdx));
 					} else {
 						if ( hasBooster && Random.value < boosterProb ) {
 							hasBooster = false;
 							prefab = GetBooster();
 						}
 						
-						objects.Add(CreateLevelObject( prefab, new Vector3( prefY, currY, 0 ),Quaternion.identity , blockIdx));
-						objects.Add(CreateLevelObject( prefab, new Vector3( -prefY, currY, 0 ),Quaternion.identity , blockIdx));
+						objects.Add(CreateLevelObject( prefab, new Vector3( coinX, currY, 0 ),Quaternion.identity , blockIdx));
+						objects.Add(CreateLevelObject( prefab, new Vector3( -coinX, currY, 0 ),Quaternion.identity , blockIdx));
 					
 					
-						CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, prefY, currY, blockIdx );
+						CreateAnEnemy(ref numEnemies, ref lastEnemyNum, cur, coinX, currY, blockIdx );
 					}
 					prefX = 0;
 					
