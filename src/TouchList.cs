@@ -68,10 +68,10 @@ public class TouchList
 		// Mouse input is read only off mobile players, and selection happens on button release
 		// inside the list.
 		if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android) {
-			bool inside=IsTouchInsideList((Vector2)Input.mousePosition);
+			bool inside=IsTouchInsideList(Input.mousePosition);
 			if (Input.GetMouseButtonUp(0) && inside)
 			{
-				selected=TouchToRowIndex((Vector2)Input.mousePosition);
+				selected=TouchToRowIndex(Input.mousePosition);
 				scrollVelocity=0;
 				SetSelectedItem();
 			}
