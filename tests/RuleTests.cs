@@ -136,9 +136,7 @@ public class RuleTests
 
 			// A touch below the two glasses picks no row.
 			g.Do("click glasses", "wait 0.1");
-			Input.touches = new[] { new Touch { position = new Vector2(100, 288), phase = TouchPhase.Began, deltaTime = Time.frameTime } };
-			g.Do("wait 0.02");
-			Input.touches = new Touch[0];
+			Touch(g, 288, 0, 0);
 			Assert.Equal(-1, g.Field<int>(list, "selected"));
 		}
 	}
